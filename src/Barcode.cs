@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.Threading;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
@@ -198,15 +199,15 @@ namespace PdfQLibNet
         }
 
         /// <summary>
-        /// Each instance accessor below returns a constant (0 or null), never the matching static
-        /// _DL field. Callers must handle null for every string property.
+        /// Each instance accessor below returns the matching static field of the latest scan (or the
+        /// licence state): an empty string for what the scan did not carry.
         /// </summary>
         public int problem_ID
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return Problem;
             }
         }
 
@@ -215,7 +216,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return KeyResponse;
             }
         }
 
@@ -224,7 +225,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return KeyStatus;
             }
         }
 
@@ -233,7 +234,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Title_DL;
             }
         }
 
@@ -242,7 +243,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return First_DL;
             }
         }
 
@@ -251,7 +252,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Mid_DL;
             }
         }
 
@@ -260,7 +261,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Last_DL;
             }
         }
 
@@ -269,7 +270,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Addr_DL;
             }
         }
 
@@ -278,7 +279,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Addr2_DL;
             }
         }
 
@@ -287,7 +288,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return City_DL;
             }
         }
 
@@ -296,7 +297,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return State_DL;
             }
         }
 
@@ -305,7 +306,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Zip_DL;
             }
         }
 
@@ -314,7 +315,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Dl_DL;
             }
         }
 
@@ -323,7 +324,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Exp_DL;
             }
         }
 
@@ -332,7 +333,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return DobYear_DL;
             }
         }
 
@@ -341,7 +342,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return DobMMDD_DL;
             }
         }
 
@@ -350,7 +351,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return DocIssDate_DL;
             }
         }
 
@@ -359,7 +360,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Height_DL;
             }
         }
 
@@ -368,7 +369,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Wt_DL;
             }
         }
 
@@ -377,7 +378,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Eye_DL;
             }
         }
 
@@ -386,7 +387,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Sex_DL;
             }
         }
 
@@ -395,7 +396,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Hair_DL;
             }
         }
 
@@ -404,7 +405,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Class_DL;
             }
         }
 
@@ -413,7 +414,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Rest_DL;
             }
         }
 
@@ -422,7 +423,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Endr_DL;
             }
         }
 
@@ -431,7 +432,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Country_DL;
             }
         }
 
@@ -440,7 +441,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Race_DL;
             }
         }
 
@@ -449,7 +450,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return SSN_DL;
             }
         }
 
@@ -458,7 +459,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return Rank_DL;
             }
         }
 
@@ -467,7 +468,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return ScannerSN;
             }
         }
 
@@ -476,7 +477,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return RealID_DL;
             }
         }
 
@@ -485,7 +486,7 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return IsoBin_DL;
             }
         }
 
@@ -494,90 +495,217 @@ namespace PdfQLibNet
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return IsuingState_DL;
             }
         }
 
         /// <summary>
-        /// Returns 0 for any input, including null or empty buffers, and leaves the static fields
-        /// unchanged.
+        /// Clears the fields and returns 4 while the licence is not valid; otherwise reads the scan
+        /// (ParseJurisdictionFields) and returns its Problem code.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int Parse417(byte[] buf1_x)
         {
-            return 0;
+            if (!CheckLicense())
+            {
+                ClearFields();
+                return Problem = 4;
+            }
+            return ParseJurisdictionFields(buf1_x);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearFields()
         {
-
+            Problem = 0;
+            PDF_String = State_DL = City_DL = Addr_DL = Addr2_DL = First_DL = Last_DL = Mid_DL = Title_DL = Dl_DL = Exp_DL
+                = DobYear_DL = DobMMDD_DL = Zip_DL = Height_DL = Eye_DL = Sex_DL = Class_DL = Hair_DL = Wt_DL = Endr_DL = Rest_DL
+                = SSN_DL = Rank_DL = Country_DL = Race_DL = DocIssDate_DL = RealID_DL = IsoBin_DL = IsuingState_DL = string.Empty;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ResetBuffers()
         {
-
+            Array.Clear(dataBuffer, 0, dataBuffer.Length);
+            Array.Clear(firstKey, 0, firstKey.Length);
+            dataLength = 0;
+            separator = '\0';
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CopyFields()
         {
-
+            string Read(string code) => CleanText(ReadString(fieldBuffer, ReadOptionalField(dataBuffer, code)));
+            Dl_DL = Read("DAQ");
+            Last_DL = Read("DCS");
+            First_DL = Read("DAC");
+            Mid_DL = Read("DAD");
+            if (First_DL.Length == 0)
+                ParseNameField(dataBuffer, "DCT");
+            if (Last_DL.Length == 0)
+                ParseNameField(dataBuffer, "DAA");
+            Title_DL = Read("DCU");
+            Addr_DL = Read("DAG");
+            Addr2_DL = Read("DAH");
+            City_DL = Read("DAI");
+            State_DL = Read("DAJ");
+            Zip_DL = Read("DAK");
+            Height_DL = Read("DAU");
+            Wt_DL = Read("DAW");
+            Eye_DL = Read("DAY");
+            Hair_DL = Read("DAZ");
+            Sex_DL = Read("DBC");
+            Sex_DL = Sex_DL == "1" ? "M" : Sex_DL == "2" ? "F" : Sex_DL;
+            Class_DL = Read("DCA");
+            Rest_DL = Read("DCB");
+            Endr_DL = Read("DCD");
+            Country_DL = Read("DCG");
+            Race_DL = Read("DCL");
+            SSN_DL = Read("DBK");
+            RealID_DL = Read("DDA");
+            Exp_DL = FormatDate(ReadString(fieldBuffer, ParseDateField(dataBuffer, "DBA")));
+            DocIssDate_DL = FormatDate(ReadString(fieldBuffer, ParseDateField(dataBuffer, "DBD")));
+            string birth = ReadString(fieldBuffer, ParseDateField(dataBuffer, "DBB"));
+            if (birth.Length == 8)
+            {
+                DobMMDD_DL = birth.Substring(0, 4);
+                DobYear_DL = birth.Substring(4);
+            }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string CleanText(string text)
         {
-            return null;
+            return (text ?? string.Empty).Trim(' ', '\0', '\r', '\n', '\t');
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int FindField(byte[] data, string code)
         {
-            return 0;
+            byte[] pattern = StringToBytes(separator + code);
+            int at = IndexOfBytes(data, pattern);
+            return at < 0 ? -1 : at + pattern.Length;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int ReadField(byte[] data, string code)
         {
-            return 0;
+            Array.Clear(fieldBuffer, 0, fieldBuffer.Length);
+            int start = FindField(data, code);
+            if (start < 0)
+                return -1;
+            int end = IndexOfChar(data, start, separator);
+            return CopyBytes(data, fieldBuffer, start, 0, (end < 0 ? dataLength : end) - start);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int ReadOptionalField(byte[] data, string code)
         {
-            return 0;
+            return Math.Max(0, ReadField(data, code));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int ParseHeader(byte[] data)
         {
+            const string issuers = "636000VA 636001NY 636002MA 636003MD 636004NC 636005SC 636006CT 636007LA 636008MT 636009NM "
+                + "636010FL 636011DE 636012ON 636013NS 636014CA 636015TX 636016NL 636017NB 636018IA 636019GU 636020CO 636021AR "
+                + "636022KS 636023OH 636024VT 636025PA 636026AZ 636028BC 636029OR 636030MO 636031WI 636032MI 636033AL 636034ND "
+                + "636035IL 636036NJ 636037IN 636038MN 636039NH 636040UT 636041ME 636042SD 636043DC 636044SK 636045WA 636046KY "
+                + "636047HI 636048MB 636049NV 636050ID 636051MS 636052RI 636053TN 636054NE 636055GA 636058OK 636059AK 636060WY "
+                + "636061WV 636062VI 604426PE 604427AS 604428QC 604429YT 604430MP 604431PR 604432AB 604433NU 604434NT ";
+            if (dataLength < 21 || data[0] != '@')
+                return 2;
+            // File type, IIN, AAMVA version and jurisdiction version: the 15 bytes after the separators.
+            CopyBytes(data, firstKey, 4, 0, firstKey.Length);
+            string header = ReadString(firstKey, firstKey.Length);
+            if (!header.StartsWith("ANSI ") && !header.StartsWith("AAMVA"))
+                return 2;
+            separator = FindSeparator(data);
+            IsoBin_DL = header.Substring(5, 6);
+            int at = issuers.IndexOf(IsoBin_DL);
+            IsuingState_DL = at < 0 || at % 9 != 0 ? string.Empty : issuers.Substring(at + 6, 2);
             return 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int ParseSubfiles(byte[] data)
         {
-            return 0;
+            string text = ReadString(data, dataLength);
+            int.TryParse(ReadString(firstKey, 13).Substring(11), out int version);
+            // Version 1 headers carry no jurisdiction version, so their entries come two bytes earlier.
+            int at = version < 2 ? 19 : 21;
+            int.TryParse(text.Substring(at - 2, 2), out int entries);
+            for (int i = 0; i < entries && at + 10 <= dataLength; i++, at += 10)
+            {
+                string type = text.Substring(at, 2);
+                if ((type == "DL" || type == "ID") && int.TryParse(text.Substring(at + 2, 4), out int offset)
+                    && int.TryParse(text.Substring(at + 6, 4), out int length) && offset + 2 < dataLength)
+                {
+                    // Keep only the subfile's elements, led by a separator as every element after them is.
+                    data[0] = (byte)separator;
+                    dataLength = 1 + CopyBytes(data, data, offset + 2, 1, Math.Min(length, dataLength - offset) - 2);
+                    Array.Clear(data, dataLength, data.Length - dataLength);
+                    return 0;
+                }
+            }
+            return 2;
         }
 
+        /// <summary>
+        /// All of Parse417 behind the licence check: clears the last scan, reads the header and the DL or
+        /// ID subfile into the static fields and returns the Problem code (0, or 1 for no data, 2 for
+        /// data that is not AAMVA, 3 for a missing licence number or name).
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int ParseJurisdictionFields(byte[] data)
         {
-            return 0;
+            ClearFields();
+            ResetBuffers();
+            if (data == null || data.Length == 0)
+                return Problem = 1;
+            PDF_String = ReadString(data, data.Length);
+            dataLength = CopyBytes(data, dataBuffer, 0, 0, data.Length);
+            if (ParseHeader(dataBuffer) != 0 || ParseSubfiles(dataBuffer) != 0)
+                return Problem = 2;
+            CopyFields();
+            if (Dl_DL.Length == 0 || (Last_DL.Length == 0 && First_DL.Length == 0))
+                return Problem = 3;
+            return Problem = 0;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int ParseNameField(byte[] data, string code)
         {
-            return 0;
+            string[] names = CleanText(ReadString(fieldBuffer, ReadOptionalField(data, code))).Split(',');
+            string Part(int i) => i < names.Length ? CleanText(names[i]) : string.Empty;
+            if (code == "DAA")
+            {
+                Last_DL = Part(0);
+                First_DL = Part(1);
+                Mid_DL = Part(2);
+            }
+            else
+            {
+                First_DL = Part(0);
+                Mid_DL = Part(1);
+            }
+            return names.Length;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int ParseAddressField(byte[] data, string code)
         {
             return 0;
         }
+        /// <summary>
+        /// Stages the date element in fieldBuffer as MMDDCCYY and returns its length, 0 when there is none.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int ParseDateField(byte[] data, string code)
         {
-            return 0;
+            string date = CleanText(ReadString(fieldBuffer, ReadOptionalField(data, code)));
+            if (date.Length != 8)
+                return 0;
+            int.TryParse(ReadString(firstKey, 13).Substring(11), out int version);
+            // US cards of version 2 and later write MMDDCCYY; Canadian cards and version 1 write CCYYMMDD.
+            if (version < 2 || Country_DL == "CAN")
+                date = date.Substring(4) + date.Substring(0, 4);
+            return CopyBytes(StringToBytes(date), fieldBuffer, 0, 0, date.Length);
         }
 
         /// <summary>
@@ -590,18 +718,18 @@ namespace PdfQLibNet
         }
 
         /// <summary>
-        /// Returns '\0' for every buffer.
+        /// The data element separator: the byte after the header's '@'.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private char FindSeparator(byte[] data)
         {
-            return '\0';
+            return (char)data[1];
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int IndexOfChar(byte[] data, int start, char value)
         {
-            return 0;
+            return Array.IndexOf(data, (byte)value, start);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -625,7 +753,15 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int IndexOfBytes(byte[] data, byte[] pattern)
         {
-            return 0;
+            for (int i = 0; i + pattern.Length <= data.Length; i++)
+            {
+                int j = 0;
+                while (j < pattern.Length && data[i + j] == pattern[j])
+                    j++;
+                if (j == pattern.Length)
+                    return i;
+            }
+            return -1;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -635,7 +771,8 @@ namespace PdfQLibNet
         }
 
         /// <summary>
-        /// Static helpers do not touch instance state and return 0 for any arguments.
+        /// Static helpers do not touch instance state. CopyBytes copies as many of length bytes as both
+        /// arrays hold and returns that count; CopyFrom and CopyRange, which nothing calls, return 0.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         static private int CopyFrom(byte[] source, byte[] target, int offset)
@@ -652,7 +789,9 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         static private int CopyBytes(byte[] source, byte[] target, int sourceIndex, int targetIndex, int length)
         {
-            return 0;
+            int count = Math.Max(0, Math.Min(length, Math.Min(source.Length - sourceIndex, target.Length - targetIndex)));
+            Array.Copy(source, sourceIndex, target, targetIndex, count);
+            return count;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -676,7 +815,7 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string ReadString(byte[] data, int length)
         {
-            return null;
+            return Encoding.GetEncoding(28591).GetString(data, 0, Math.Min(length, data.Length));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -688,16 +827,16 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] StringToBytes(string text)
         {
-            return null;
+            return Encoding.GetEncoding(28591).GetBytes(text);
         }
 
         /// <summary>
-        /// Static so it can be used without an instance. Returns null for every input.
+        /// Static so it can be used without an instance. MMDDCCYY becomes MM/DD/CCYY, anything else empty.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string FormatDate(string text)
         {
-            return null;
+            return text != null && text.Length == 8 ? text.Substring(0, 2) + "/" + text.Substring(2, 2) + "/" + text.Substring(4) : string.Empty;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
