@@ -17,14 +17,14 @@ namespace PdfQLibNet
     public class Barcode : IParsed417
     {
         /// <summary>
-        /// Always 0, whatever the licence state.
+        /// The licence's code from QLM or the licence server: 0 only for a valid licence.
         /// </summary>
         public static int KeyResponse
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return keyCode;
             }
         }
 
@@ -41,6 +41,11 @@ namespace PdfQLibNet
         public static string KeyComputerID;
         public static string KeyActivationCode;
         public static string KeySwMaintRenewDate;
+        /// <summary>
+        /// KeyResponse's value, -1 until a licence is loaded; SimpleActivation.CallWebService sets it too.
+        /// </summary>
+        internal static int keyCode = -1;
+        private const string SettingsKey = @"HKEY_CURRENT_USER\Software\PdfQLibNet";
 
         private static bool signatureInvalid = false;
         private static bool isLicensed = false;
@@ -68,12 +73,16 @@ namespace PdfQLibNet
         public static string Version = "v4.3.5.0-5lN3IyNFsI";
 
         /// <summary>
-        /// Returns true for both values of OnOff.
+        /// With OnOff, asks the licence server (SimpleActivation.CallWebService) and returns its verdict;
+        /// without, returns the local check's.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ValidateOnServer(bool OnOff)
         {
-            return true;
+            if (!OnOff)
+                return CheckLicense();
+            SimpleActivation.CallWebService();
+            return KeyResponse == 0;
         }
 
         private static readonly byte reservedValue = 0;
@@ -168,6 +177,7 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Barcode()
         {
+                LoadLicense();
                 if (!timerStarted)
                 {
                     timerStarted = true;
@@ -176,11 +186,15 @@ namespace PdfQLibNet
         }
 
         /// <summary>
-        /// ShowActFrm is not read; this behaves like the parameterless constructor.
+        /// With ShowActFrm, opens the activation dialog while the licence is not valid; otherwise this
+        /// behaves like the parameterless constructor.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Barcode(bool ShowActFrm)
         {
+                LoadLicense();
+                if (ShowActFrm && !CheckLicense())
+                    ShowActivation();
                 if (!timerStarted)
                 {
                     timerStarted = true;
@@ -190,12 +204,22 @@ namespace PdfQLibNet
 
         /// <summary>
         /// Runs on a thread-pool thread once per second for the life of the process. It currently
-        /// does nothing.
+        /// reloads and re-checks the licence every minute, quietly: an error goes to ReportError.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnTimerTick(object state)
         {
-
+            if (++tickCount % 60 != 0)
+                return;
+            try
+            {
+                LoadLicense();
+                CheckLicense();
+            }
+            catch (Exception ex)
+            {
+                ReportError(ex.Message);
+            }
         }
 
         /// <summary>
@@ -842,50 +866,67 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadLicense()
         {
-
+            licenseValidator = new QLM.LicenseFileValidator(System.IO.Path.ChangeExtension(typeof(Barcode).Assembly.Location, ".lic"));
+            KeyComputerID = licenseValidator.ComputerID;
+            KeyActivationCode = Registry.GetValue(SettingsKey, "ActivationCode", null) as string ?? string.Empty;
+            license = licenseValidator.ValidateLicense(KeyActivationCode, KeyComputerID);
+            keyCode = license.Status;
+            KeyStatus = license.Message;
+            startDate = license.StartDate;
+            endDate = license.EndDate;
+            KeySwMaintRenewDate = license.MaintenanceRenewalDate == DateTime.MinValue ? string.Empty : license.MaintenanceRenewalDate.ToString("MM/dd/yyyy");
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowActivation()
         {
-
+            using (SimpleActivation form = new SimpleActivation(licenseValidator, KeyComputerID, licenseValidator.LicenseFile, KeyActivationCode))
+            {
+                if (form.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                    return;
+                SaveSetting("ActivationCode", form.Controls["activationCodeTextBox"].Text.Trim());
+                LoadLicense();
+            }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SaveSetting(string name, string value)
         {
-
+            Registry.SetValue(SettingsKey, name, value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReportError(string message)
         {
-
+            lastMessage = errorText = message;
+            WriteToEventLog(message);
         }
 
         /// <summary>
-        /// Returns true no matter what the licence state is.
+        /// True only for a licence that validated and has not expired.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CheckLicense()
         {
-            return true;
+            return isLicensed = keyCode == 0 && GetDaysLeft() >= 0;
         }
 
         /// <summary>
-        /// Returns 0 regardless of startDate and endDate.
+        /// Days from today to the licence's end date, negative once it has passed.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetDaysLeft()
         {
-            return 0;
+            return (int)(endDate.Date - DateTime.Today).TotalDays;
         }
 
         /// <summary>
-        /// Message is discarded and nothing is written.
+        /// Writes the message to the Application event log under the PdfQLibNet source.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void WriteToEventLog(string message)
         {
-
+            if (!EventLog.SourceExists("PdfQLibNet"))
+                EventLog.CreateEventSource("PdfQLibNet", "Application");
+            EventLog.WriteEntry("PdfQLibNet", message, EventLogEntryType.Information);
         }
     }
 }

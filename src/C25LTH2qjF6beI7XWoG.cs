@@ -105,25 +105,37 @@ namespace PdfQLibNet
         private System.Windows.Forms.Button registerButton;
 
         /// <summary>
-        /// Arguments are not stored, and InitializeComponent is not called here, so the control
-        /// fields stay null.
+        /// Keeps its arguments and builds the controls; the activation code box starts with ActCode.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SimpleActivation(QLM.LicenseFileValidator lfv, string compID, string licenseF, string ActCode)
         {
-            
+            licenseValidator = lfv;
+            computerId = compID;
+            licenseFile = licenseF;
+            activationCode = ActCode;
+            this.InitializeComponent();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ActivateButton_Click(object sender, System.EventArgs e)
         {
-           
+            activationCode = activationCodeTextBox.Text.Trim();
+            QlmLicense answer = licenseValidator.ValidateLicense(activationCode, computerId);
+            statusLabel.Text = answer.Message;
+            activated = answer.Status == 0;
+            if (activated)
+            {
+                DialogResult = DialogResult.OK;
+                Close();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CancelButton_Click(object sender, System.EventArgs e)
         {
-
+            DialogResult = DialogResult.Cancel;
+            Close();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -135,7 +147,7 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CopyButton_Click(object sender, System.EventArgs e)
         {
-
+            Clipboard.SetText(computerId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -164,43 +176,101 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void CallWebService()
         {
-
+            try
+            {
+                HttpWebRequest request = CreateWebRequest(System.Configuration.ConfigurationManager.AppSettings["LicenseServerUrl"], "urn:PdfQLibNet/ValidateLicense");
+                InsertSoapEnvelope(CreateSoapEnvelope(), request);
+                using (WebResponse response = request.GetResponse())
+                {
+                    XmlDocument answer = new XmlDocument();
+                    answer.Load(response.GetResponseStream());
+                    Barcode.keyCode = int.Parse(answer.GetElementsByTagName("Status")[0].InnerText);
+                    Barcode.KeyStatus = answer.GetElementsByTagName("Message")[0].InnerText;
+                }
+            }
+            catch (WebException ex)
+            {
+                Barcode.KeyStatus = ex.Message;
+            }
         }
 
         /// <summary>
-        /// Returns null for any url and action.
+        /// A text/xml POST to url, with action as its SOAPAction header.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static HttpWebRequest CreateWebRequest(string url, string action)
         {
-            return null;
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+            request.Headers.Add("SOAPAction", action);
+            request.ContentType = "text/xml;charset=\"utf-8\"";
+            request.Accept = "text/xml";
+            request.Method = "POST";
+            return request;
         }
 
         /// <summary>
-        /// Returns null. InsertSoapEnvelope must therefore be ready to receive a null envelope.
+        /// Asks the licence server to validate the stored activation code for this computer.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static XmlDocument CreateSoapEnvelope()
         {
-            return null;
+            XmlDocument envelope = new XmlDocument();
+            envelope.LoadXml("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<ValidateLicense xmlns=\"urn:PdfQLibNet\"><activationCode/><computerID/></ValidateLicense></soap:Body></soap:Envelope>");
+            envelope.GetElementsByTagName("activationCode")[0].InnerText = Barcode.KeyActivationCode;
+            envelope.GetElementsByTagName("computerID")[0].InnerText = Barcode.KeyComputerID;
+            return envelope;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void InsertSoapEnvelope(XmlDocument envelope, HttpWebRequest request)
         {
-
+            using (System.IO.Stream stream = request.GetRequestStream())
+            {
+                envelope.Save(stream);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
-            
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
-
+            this.instructionsLabel = new Label { Name = "instructionsLabel", Location = new Point(12, 9), Size = new Size(420, 30),
+                Text = "Send the computer ID to the vendor, or register, and type the activation code you receive." };
+            this.computerIdLabel = new Label { Name = "computerIdLabel", Location = new Point(12, 48), Size = new Size(96, 20), Text = "Computer ID:" };
+            this.computerIdTextBox = new TextBox { Name = "computerIdTextBox", Location = new Point(110, 45), Size = new Size(240, 20), ReadOnly = true, Text = computerId };
+            this.copyButton = new Button { Name = "copyButton", Location = new Point(357, 43), Size = new Size(75, 23), Text = "Copy" };
+            this.activationCodeLabel = new Label { Name = "activationCodeLabel", Location = new Point(12, 80), Size = new Size(96, 20), Text = "Activation code:" };
+            this.activationCodeTextBox = new TextBox { Name = "activationCodeTextBox", Location = new Point(110, 77), Size = new Size(322, 20), Text = activationCode };
+            this.activateButton = new Button { Name = "activateButton", Location = new Point(110, 106), Size = new Size(75, 23), Text = "Activate" };
+            this.registerButton = new Button { Name = "registerButton", Location = new Point(191, 106), Size = new Size(75, 23), Text = "Register" };
+            this.registerLinkLabel = new LinkLabel { Name = "registerLinkLabel", Location = new Point(275, 111), Size = new Size(157, 20), Text = "Register online" };
+            this.statusLabel = new Label { Name = "statusLabel", Location = new Point(12, 138), Size = new Size(420, 44) };
+            this.infoLabel = new Label { Name = "infoLabel", Location = new Point(12, 190), Size = new Size(339, 30), Text = "PdfQLibNet " + Barcode.Version + ", licence file " + licenseFile };
+            this.cancelButton = new Button { Name = "cancelButton", Location = new Point(357, 190), Size = new Size(75, 23), Text = "Cancel" };
+            this.copyButton.Click += new System.EventHandler(this.CopyButton_Click);
+            this.activateButton.Click += new System.EventHandler(this.ActivateButton_Click);
+            this.registerButton.Click += new System.EventHandler(this.RegisterButton_Click);
+            this.registerLinkLabel.LinkClicked += new LinkLabelLinkClickedEventHandler(this.RegisterLinkLabel_LinkClicked);
+            this.cancelButton.Click += new System.EventHandler(this.CancelButton_Click);
+            this.Controls.AddRange(new Control[] { this.instructionsLabel, this.computerIdLabel, this.computerIdTextBox, this.copyButton,
+                this.activationCodeLabel, this.activationCodeTextBox, this.activateButton, this.registerButton, this.registerLinkLabel,
+                this.statusLabel, this.infoLabel, this.cancelButton });
+            this.AcceptButton = this.activateButton;
+            this.CancelButton = this.cancelButton;
+            this.ClientSize = new Size(444, 225);
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.MaximizeBox = this.MinimizeBox = false;
+            this.Name = "SimpleActivation";
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.Text = "PdfQLibNet activation";
         }
     }
 }

@@ -12,7 +12,7 @@ public class ParseTests
         + "DCDNONE\nDCGUSA\nDCLW\nDBK123456789\nDDAF";
 
     // An AAMVA scan: header, one designator, then the subfile; version "01" headers have no jurisdiction version.
-    static byte[] Card(string elements, string version = "08", string type = "DL")
+    internal static byte[] Card(string elements, string version = "08", string type = "DL")
     {
         string header = "@\n\x1e\rANSI 636014" + version + (version == "01" ? "" : "00") + "01";
         string subfile = type + elements + "\r";
