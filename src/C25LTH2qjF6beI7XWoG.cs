@@ -48,34 +48,82 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OkButton_Click(object sender, System.EventArgs e)
         {
-
+            if (!IsValidEmail(emailTextBox.Text.Trim()))
+            {
+                noteLabel.Text = "Please enter a valid e-mail address.";
+                emailTextBox.Focus();
+                return;
+            }
+            FullName = fullNameTextBox.Text.Trim();
+            companyname = companyTextBox.Text.Trim();
+            Email = emailTextBox.Text.Trim();
+            Phone = phoneTextBox.Text.Trim();
+            DialogResult = DialogResult.OK;
+            Close();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CancelButton_Click(object sender, System.EventArgs e)
         {
-
+            DialogResult = DialogResult.Cancel;
+            Close();
         }
 
         /// <summary>
-        /// Returns true for any address, including null and empty.
+        /// False for an empty address or one that is not a mail address.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsValidEmail(string address)
         {
-            return true;
+            if (string.IsNullOrWhiteSpace(address))
+                return false;
+            try
+            {
+                return new MailAddress(address).Address == address;
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
-
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
-
+            this.titleLabel = new Label { Name = "titleLabel", Location = new Point(12, 9), Size = new Size(360, 20), Text = "Register PdfQLibNet" };
+            this.fullNameLabel = new Label { Name = "fullNameLabel", Location = new Point(12, 40), Size = new Size(90, 20), Text = "Full name:" };
+            this.fullNameTextBox = new TextBox { Name = "fullNameTextBox", Location = new Point(110, 37), Size = new Size(262, 20) };
+            this.companyLabel = new Label { Name = "companyLabel", Location = new Point(12, 68), Size = new Size(90, 20), Text = "Company:" };
+            this.companyTextBox = new TextBox { Name = "companyTextBox", Location = new Point(110, 65), Size = new Size(262, 20) };
+            this.emailLabel = new Label { Name = "emailLabel", Location = new Point(12, 96), Size = new Size(90, 20), Text = "E-mail:" };
+            this.emailTextBox = new TextBox { Name = "emailTextBox", Location = new Point(110, 93), Size = new Size(262, 20) };
+            this.phoneLabel = new Label { Name = "phoneLabel", Location = new Point(12, 124), Size = new Size(90, 20), Text = "Phone:" };
+            this.phoneTextBox = new TextBox { Name = "phoneTextBox", Location = new Point(110, 121), Size = new Size(262, 20) };
+            this.noteLabel = new Label { Name = "noteLabel", Location = new Point(12, 152), Size = new Size(360, 30),
+                Text = "Your details are e-mailed to the vendor with this computer's ID." };
+            this.okButton = new Button { Name = "okButton", Location = new Point(216, 190), Size = new Size(75, 23), Text = "OK" };
+            this.cancelButton = new Button { Name = "cancelButton", Location = new Point(297, 190), Size = new Size(75, 23), Text = "Cancel" };
+            this.okButton.Click += new System.EventHandler(this.OkButton_Click);
+            this.cancelButton.Click += new System.EventHandler(this.CancelButton_Click);
+            this.Controls.AddRange(new Control[] { this.titleLabel, this.fullNameLabel, this.fullNameTextBox, this.companyLabel,
+                this.companyTextBox, this.emailLabel, this.emailTextBox, this.phoneLabel, this.phoneTextBox, this.noteLabel,
+                this.okButton, this.cancelButton });
+            this.AcceptButton = this.okButton;
+            this.CancelButton = this.cancelButton;
+            this.ClientSize = new Size(384, 225);
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.MaximizeBox = this.MinimizeBox = false;
+            this.Name = "RegistrationForm";
+            this.StartPosition = FormStartPosition.CenterParent;
+            this.Text = "PdfQLibNet registration";
         }
     }
 
@@ -141,7 +189,7 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RegisterLinkLabel_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
         {
-            
+            System.Diagnostics.Process.Start(System.Configuration.ConfigurationManager.AppSettings["RegistrationUrl"]);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -153,24 +201,38 @@ namespace PdfQLibNet
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RegisterButton_Click(object sender, System.EventArgs e)
         {
-
+            using (RegistrationForm form = new RegistrationForm())
+            {
+                if (form.ShowDialog(this) != DialogResult.OK)
+                    return;
+                statusLabel.Text = "Sending the registration...";
+                SendEmailTask(form.FullName, form.companyname, form.Email, form.Phone).ContinueWith(
+                    sent => statusLabel.Text = sent.Exception == null ? "Registration sent." : "Registration not sent: " + sent.Exception.GetBaseException().Message,
+                    TaskScheduler.FromCurrentSynchronizationContext());
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SendEmail(string fullName, string companyName, string email, string phone)
         {
-
+            using (SmtpClient client = new SmtpClient())
+            using (MailMessage message = new MailMessage())
+            {
+                message.To.Add(System.Configuration.ConfigurationManager.AppSettings["RegistrationMailbox"]);
+                message.Subject = "PdfQLibNet registration";
+                message.Body = "Name: " + fullName + "\r\nCompany: " + companyName + "\r\nE-mail: " + email + "\r\nPhone: " + phone
+                    + "\r\nComputer ID: " + computerId;
+                client.Send(message);
+            }
         }
 
         /// <summary>
-        /// Returns default(Task), which is null. Awaiting or calling Wait on the result throws
-        /// NullReferenceException, so callers must check for null first.
+        /// Runs SendEmail on the thread pool; the task faults with SendEmail's exception.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public System.Threading.Tasks.Task SendEmailTask(string fullName, string companyName, string email, string phone)
         {
-            System.Threading.Tasks.Task networkHandle = default(System.Threading.Tasks.Task);
-            return networkHandle;
+            return System.Threading.Tasks.Task.Run(() => SendEmail(fullName, companyName, email, phone));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
