@@ -11,7 +11,7 @@ class Handler(BaseHTTPRequestHandler):
         # The values stay XML-escaped, as the answer needs them.
         code, computer = (re.search("<%s>(.*?)</%s>" % (n, n), body) for n in ("activationCode", "computerID"))
         message = "Licence refused by the licence server stand-in for computer %s (activation code %s)." % (
-            computer.group(1) if computer else "?", code.group(1) if code else "?")
+            computer.group(1) if computer else "none", code.group(1) if code else "none")
         answer = ('<soap:Envelope xmlns:soap="http://schemas.xmlsoap.org/soap/envelope/"><soap:Body>'
                   '<ValidateLicenseResponse xmlns="urn:PdfQLibNet"><Status>1</Status><Message>%s</Message>'
                   '</ValidateLicenseResponse></soap:Body></soap:Envelope>' % message).encode()
