@@ -528,14 +528,14 @@ namespace PdfQLibNet
         /// (ParseJurisdictionFields) and returns its Problem code.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public int Parse417(byte[] buf1_x)
+        public int Parse417(byte[] data)
         {
             if (!CheckLicense())
             {
                 ClearFields();
                 return Problem = 4;
             }
-            return ParseJurisdictionFields(buf1_x);
+            return ParseJurisdictionFields(data);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
