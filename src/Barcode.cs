@@ -150,7 +150,7 @@ namespace PdfQLibNet
         /// <summary>
         /// Fixed 15-byte scratch arrays, allocated once and reused on every call.
         /// </summary>
-        private static byte[] firstKey = new byte[15];
+        private static byte[] headerBytes = new byte[15];
         private static byte[] secondKey = new byte[15];
         /// <summary>
         /// Fixed 5-byte scratch arrays, reused the same way.
@@ -550,7 +550,7 @@ namespace PdfQLibNet
         private void ResetBuffers()
         {
             Array.Clear(dataBuffer, 0, dataBuffer.Length);
-            Array.Clear(firstKey, 0, firstKey.Length);
+            Array.Clear(headerBytes, 0, headerBytes.Length);
             dataLength = 0;
             separator = '\0';
         }
@@ -637,8 +637,8 @@ namespace PdfQLibNet
             if (dataLength < 21 || data[0] != '@')
                 return 2;
             // File type, IIN, AAMVA version and jurisdiction version: the 15 bytes after the separators.
-            CopyBytes(data, firstKey, 4, 0, firstKey.Length);
-            string header = ReadString(firstKey, firstKey.Length);
+            CopyBytes(data, headerBytes, 4, 0, headerBytes.Length);
+            string header = ReadString(headerBytes, headerBytes.Length);
             if (!header.StartsWith("ANSI ") && !header.StartsWith("AAMVA"))
                 return 2;
             separator = FindSeparator(data);
@@ -652,7 +652,7 @@ namespace PdfQLibNet
         private int ParseSubfiles(byte[] data)
         {
             string text = ReadString(data, dataLength);
-            int.TryParse(ReadString(firstKey, 13).Substring(11), out int version);
+            int.TryParse(ReadString(headerBytes, 13).Substring(11), out int version);
             // Version 1 headers carry no jurisdiction version, so their entries come two bytes earlier.
             int at = version < 2 ? 19 : 21;
             int.TryParse(text.Substring(at - 2, 2), out int entries);
@@ -725,7 +725,7 @@ namespace PdfQLibNet
             string date = CleanText(ReadString(fieldBuffer, ReadOptionalField(data, code)));
             if (date.Length != 8)
                 return 0;
-            int.TryParse(ReadString(firstKey, 13).Substring(11), out int version);
+            int.TryParse(ReadString(headerBytes, 13).Substring(11), out int version);
             // US cards of version 2 and later write MMDDCCYY; Canadian cards and version 1 write CCYYMMDD.
             if (version < 2 || Country_DL == "CAN")
                 date = date.Substring(4) + date.Substring(0, 4);
