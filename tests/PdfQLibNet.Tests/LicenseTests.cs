@@ -12,13 +12,13 @@ public class LicenseTests
     [Fact]
     public void ANewBarcodeIsRefusedAndParse417RefusesToRead()
     {
-        IParsed417 barcode = new Barcode();
+        Barcode barcode = new Barcode();
         Assert.NotEqual(0, Barcode.KeyResponse);
         Assert.Equal(Barcode.KeyResponse, barcode.keyresponse_ID);
         Assert.Contains("refused", barcode.keyrespstr_ID);
-        Assert.False(((Barcode)barcode).ValidateOnServer(false));
+        Assert.False(barcode.ValidateOnServer(false));
         Barcode.Last_DL = "DOE";
-        Assert.Equal(4, ((Barcode)barcode).Parse417(ParseTests.Card("DAQX1\nDCSDOE")));
+        Assert.Equal(4, barcode.Parse417(ParseTests.Card("DAQX1\nDCSDOE")));
         Assert.Equal(4, barcode.problem_ID);
         Assert.Equal("", Barcode.Last_DL);
     }
